@@ -394,6 +394,10 @@ public class Character : MonoBehaviour
                 Debug.Log("Talk");
                 StartCoroutine(talkObject(other_object));
             }
+            else if (other_object.GetComponent<BuildController>() != null && MainActivity.getInstance().tool_selected == 4)
+            {
+                MainActivity.getInstance().showActionGUI(ActionsGUI.ACTION_TYPE.UPDATE);
+            }
             else if (other_object.name.Contains("Field") && !existEnemy() )
             {
                 if (MainActivity.getInstance().tool_selected == 3)

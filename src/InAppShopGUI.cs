@@ -220,6 +220,8 @@ public class InAppShopGUI : Gui {
 	public void buyItem(string item_for_buy)
 	{
 		SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.click,0,false,1);
+		showWaitingPanel();
+		StoreInventory.BuyItem(item_for_buy);
 	}
 	
 	

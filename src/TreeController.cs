@@ -38,7 +38,7 @@ public class TreeController : MonoBehaviour , ITouchableObject
 	private float ini_wait_time;
 	private TreesManager tree_manager;
 
-	public enum TREE_STATE {GROWING=0, YOUNG, ADULT, STUMP};
+	public enum TREE_STATE {GROWING=0, YOUNG, ADULT, STUMP, CUTED};
 	public TREE_STATE tree_state;
 
 	private float change_state_time;
