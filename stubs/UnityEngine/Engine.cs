@@ -397,7 +397,8 @@ namespace UnityEngine
 					float dx = x[i] - x[j], dy = y[i] - y[j], dz = z[i] - z[j], rr = r[i] + r[j];
 					if (dx * dx + dy * dy + dz * dz >= rr * rr) continue;
 					Collider a = live[i], b = live[j];
-					if (ReferenceEquals(a.gameObject, b.gameObject)) continue;
+					// Colliders of one object or of an object and its descendants form one compound body.
+					if (Within(a.transform, b.transform) || Within(b.transform, a.transform)) continue;
 					long key = a.id < b.id ? ((long)a.id << 32) | (uint)b.id : ((long)b.id << 32) | (uint)a.id;
 					now[key] = (a, b);
 					if (!touching.ContainsKey(key)) enter.Add((a, b));
@@ -408,6 +409,12 @@ namespace UnityEngine
 			touching = now;
 			foreach (var (a, b) in enter) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
 			foreach (var (a, b) in exit) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); }
+		}
+		static bool Within(Transform t, Transform ancestor)
+		{
+			for (; t != null; t = t.parent_t)
+				if (ReferenceEquals(t, ancestor)) return true;
+			return false;
 		}
 		static bool Live(Collider c) => c.enabled && !c.destroyed && c.gameObject.activeInHierarchy;
 		static void Send(Collider to, string message, Collider other)

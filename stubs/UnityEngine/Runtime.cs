@@ -141,7 +141,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		// Errors and exceptions logged since the last Engine.Reset.
-		public static int ErrorCount { get; internal set; }
+		public static int ErrorCount;
 		public static void Log(object message) => Console.WriteLine(Text(message));
 		public static void LogWarning(object message) => Console.WriteLine("WARNING: " + Text(message));
 		public static void LogError(object message) { ErrorCount++; Console.WriteLine("ERROR: " + Text(message)); }
