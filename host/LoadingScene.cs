@@ -30,6 +30,10 @@ public static class LoadingScene
 		title.flag3.anchoredPosition = new Vector2(100f, 0f);
 		title.selected_flag.anchoredPosition = title.flag1.anchoredPosition;
 
+		AlertsGUI alerts = canvas.GetComponent<AlertsGUI>();
+		Panel(alerts, "exit_alert", "exit_text");
+		Panel(alerts, "review_alert", "review_text");
+
 		GameObject camera = Obj("Main Camera", null, typeof(Camera));
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 0f, -30f);

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +9,7 @@ using static Scenery;
 /// /Main (Main.Start readies the camera view before the hero's Start zooms), /Weather, /Planet
 /// (the ship hides itself in its Awake), /Canvas (MainGUI.Start shows the hero's first experience)
 /// and the camera.
-/// On the planet, (x, y) is the tangent offset in units from the hero's spot, which faces the camera.
+/// On the planet, (x, y) is the offset in units of surface from the hero's spot, which faces the camera.
 /// </summary>
 public static class PlanetScene
 {
@@ -29,7 +28,10 @@ public static class PlanetScene
 		GameObject main = Obj("Main", null, typeof(Main), typeof(ActionsManager));
 		GameObject weather = Obj("Weather", null);
 		Obj("Meteo", weather.transform);
-		Obj("Rain", weather.transform, typeof(ParticleSystem));
+		// Rain is water (layer 4) over the whole surface: it fills wells, waters trees, puts fires out.
+		GameObject rain = Obj("Rain", weather.transform, typeof(ParticleSystem), typeof(SphereCollider));
+		rain.layer = 4;
+		rain.GetComponent<SphereCollider>().radius = R + 2f;
 		Obj("Snow", weather.transform);
 		// What a meteor leaves on the ground.
 		GameObject meteor_crystal = Ground(Obj("MeteoCrystal", weather.transform.GetChild(0), typeof(CrystalRockController)), 0f, -6f);
@@ -59,11 +61,13 @@ public static class PlanetScene
 		actions.dest_point2 = Ground(Obj("DestPoint2", p), 0f, 0f, 0f);
 
 		Transform builds = Obj("Builds", p, typeof(BuildsManager)).transform;
-		BuildController house = Building("House", builds, "House", 4, -6f, 0f);
+		Building("House", builds, "House", 4, -6f, 0f);
 		for (int i = 0; i < 3; i++)
 		{
 			BuildController field = Building("Field" + (i + 1), builds, "Field", 3, -6f + 3f * i, 3f);
 			field.gameObject.AddComponent<FieldController>().id_field = i;
+			// Fields and trees answer a tap while the hero is unselected (ActionsManager's touch elements).
+			field.tag = "TouchElement";
 		}
 		Building("Altar", builds, "Altar", 5, -6f, -3f);
 		Ground(Obj("Mine", builds, typeof(MineController)), -6f, 6f, 0f);
@@ -73,6 +77,11 @@ public static class PlanetScene
 		Ground(Tree("Pine1", trees, "Pine1", "nut"), -3f, 6f);
 		Ground(Tree("Encine1", trees, "Encine1", "bellota"), 0f, 6f).AddComponent<BurnController>();
 		Ground(Tree("Bush", trees, "Bush", "berry"), 3f, 6f);
+		// The scene's trees go on from their saved state; the templates' start as seeds.
+		foreach (TreeController tree in trees.GetComponentsInChildren<TreeController>())
+		{
+			tree.pre_exist = true;
+		}
 
 		Obj("Enemies", p, typeof(EnemiesManager));
 		Ship(p);
@@ -123,6 +132,8 @@ public static class PlanetScene
 		flame.layer = 11;
 		flame.GetComponent<BoxCollider>().size = Vector3.one * 0.5f;
 		torch.GetComponent<TorchController>().flame = flame;
+		// The hero's own torch is no tap target.
+		torch.tag = flame.tag = "No action";
 		return hero;
 	}
 
@@ -157,19 +168,21 @@ public static class PlanetScene
 	{
 		GameObject go = Obj(name, parent, typeof(TreeController));
 		go.layer = 8;
+		go.tag = "TouchElement";
 		TreeController tree = go.GetComponent<TreeController>();
 		tree.tree_type = type;
 		tree.fruit_name = fruit;
-		tree.pre_exist = true;
 		Put(tree, go.transform, "young", "adult", "stump", "leaves", "ground_wood", "icon");
 		tree.leaves.SetActive(false);
 		tree.ground_wood.SetActive(false);
 		tree.icon.SetActive(false);
+		// Fruits hang at the foot of the trunk: with no physics here, shaken ones stay where they
+		// hung, and there they don't stand between the camera and the tree.
 		tree.fruits_nodes = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
 			tree.fruits_nodes[i] = Obj("FruitNode" + i, tree.adult.transform);
-			tree.fruits_nodes[i].transform.localPosition = new Vector3(0.5f * (i - 1), 2f, 0f);
+			tree.fruits_nodes[i].transform.localPosition = new Vector3(1.2f * (float)System.Math.Cos(2.1 * i), 0f, 1.2f * (float)System.Math.Sin(2.1 * i));
 		}
 		return go;
 	}
@@ -209,7 +222,7 @@ public static class PlanetScene
 		Tree("Bush", t, "Bush", "berry").AddComponent<BoxCollider>();
 		foreach (string[] fruit in new[] { new[] { "nut", "Pinion" }, new[] { "bellota", "Acorn" }, new[] { "berry", "Berry" }, new[] { "wood", "Wood" } })
 		{
-			Pickable(fruit[0], t, fruit[1], 1).AddComponent<BoxCollider>();
+			Pickable(fruit[0], t, fruit[1], 1).AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
 		}
 		Effect("Water", t, 4, 3f);
 		Effect("BurnFlame", t, 11, 3f);
@@ -240,10 +253,8 @@ public static class PlanetScene
 		GameObject go = Obj(name, parent, typeof(ParticleSystem), typeof(AutoDestruct));
 		go.layer = layer;
 		go.GetComponent<AutoDestruct>().destroy_time = time;
-		// A flame is made a child of what burns, so it must not touch it (the stand-in engine
-		// triggers parent and child colliders, Unity doesn't): the fire that spreads is the
-		// campfire's and the torch's.
-		if (layer == 4)
+		// Water and fire reach what they touch.
+		if (layer != 0)
 		{
 			go.AddComponent<BoxCollider>();
 		}
@@ -442,15 +453,15 @@ public static class PlanetScene
 }
 
 /// <summary>
-/// Unity keeps prefabs out of the scene; here they wait under /Templates, which is put away once
-/// TemplatesActivity has indexed it, so that the prefabs themselves never play (AutoDestruct...).
+/// Unity keeps prefabs out of play. Here they wait under /Templates, which is put away as soon as
+/// TemplatesActivity has indexed it (first of all Starts), so that no prefab starts (AutoDestruct
+/// would destroy it); their Awake has run (an enemy's makes MainActivity).
 /// </summary>
 class TemplatesShelf : MonoBehaviour
 {
-	IEnumerator Start()
+	void Start()
 	{
 		TemplatesActivity.getInstance().init();
-		yield return null;
 		gameObject.SetActive(false);
 	}
 }

@@ -65,7 +65,7 @@ public static class Player
 		}
 		catch (Exception e)
 		{
-			Console.WriteLine("error: " + e);
+			Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
 		}
 		finally
 		{
@@ -80,6 +80,11 @@ public static class Player
 		Console.WriteLine("> " + line);
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		string verb = words[0];
+		if (verb != "quit" && words.Length < (verb == "press" ? 4 : 2))
+		{
+			Console.WriteLine("error: missing argument: " + line);
+			return;
+		}
 		if (verb == "wait")
 		{
 			Engine.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -101,10 +106,12 @@ public static class Player
 			Console.WriteLine("error: unknown command: " + verb);
 			return;
 		}
-		GameObject go = GameObject.Find(words[1]);
+		// A path may hold spaces ("/Main Camera"), except in press.
+		string path = verb == "press" ? words[1] : line.Substring(verb.Length).Trim();
+		GameObject go = GameObject.Find(path);
 		if (go == null)
 		{
-			Console.WriteLine("error: no active object at " + words[1]);
+			Console.WriteLine("error: no active object at " + path);
 		}
 		else if (verb == "tap")
 		{
@@ -124,7 +131,7 @@ public static class Player
 			Button button = go.GetComponent<Button>();
 			if (button == null)
 			{
-				Console.WriteLine("error: no Button on " + words[1]);
+				Console.WriteLine("error: no Button on " + path);
 				return;
 			}
 			button.onClick.Invoke();

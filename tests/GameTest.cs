@@ -51,4 +51,9 @@ public abstract class GameTest
 	{
 		return AppPlayerPrefs.getValue(key, AppPlayerPrefs.PARAM_TYPE.INT);
 	}
+
+	protected static void Record(string key, string value)
+	{
+		AppPlayerPrefs.recordValue(key, value, AppPlayerPrefs.PARAM_TYPE.INT);
+	}
 }

@@ -383,6 +383,11 @@ namespace UnityEngine
 			int n = live.Count;
 			float[] x = new float[n], y = new float[n], z = new float[n], r = new float[n];
 			for (int i = 0; i < n; i++) { Vector3 p = live[i].WorldCenter(); x[i] = p.x; y[i] = p.y; z[i] = p.z; r[i] = live[i].WorldRadius(); }
+			// A pair where no script hears triggers sends nothing (fallen fruit piles up by the hundred).
+			bool[] hears = new bool[n];
+			for (int i = 0; i < n; i++)
+				foreach (Component c in live[i].gameObject.components)
+					hears[i] |= c is MonoBehaviour && (Method(c.GetType(), "OnTriggerEnter", 1) != null || Method(c.GetType(), "OnTriggerExit", 1) != null);
 			var now = new Dictionary<long, (Collider, Collider)>();
 			var enter = new List<(Collider, Collider)>();
 			// Sweep along x: sorted by the spheres' low x, a sphere can only meet those starting before its high x.
@@ -394,6 +399,7 @@ namespace UnityEngine
 				for (int m = k + 1, i = order[k]; m < n && lo[m] < x[i] + r[i]; m++)
 				{
 					int j = order[m];
+					if (!hears[i] && !hears[j]) continue;
 					float dx = x[i] - x[j], dy = y[i] - y[j], dz = z[i] - z[j], rr = r[i] + r[j];
 					if (dx * dx + dy * dy + dz * dz >= rr * rr) continue;
 					Collider a = live[i], b = live[j];
