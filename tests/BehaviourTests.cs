@@ -7,21 +7,12 @@ using Xunit;
 /// </summary>
 public class BehaviourTests : GameTest
 {
-	// Job 21: counters clamped to 0..999, crystals capped by the altar's level, experience
-	// unclamped and raising the level (panel, health, full heal); the fade; the gravity window.
+	// Job 21: experience (unclamped) raising the level: the panel, more health, a full heal; the
+	// fade; the gravity window. (The counters' clamps are PlanetTests' rule test.)
 	[Fact]
 	public void ResourcesAndLevel()
 	{
 		Play();
-		Main.addNumObject("Wood", 2000);
-		Assert.Equal("999", GameObject.Find("/Planet/Planet_null/Resources/Wood").GetComponent<Text>().text);
-		Assert.Equal(0, Main.removeNumObject("Stone", 50));
-		Assert.Equal(50, Main.addNumObject("Crystal", 60));
-		Assert.Equal(50, Main.addNumObject("Crystal", 5));
-		Assert.Equal("50/50", Main.main_GUI.crystals_text.text);
-		Record("build_4_level", "2");
-		Assert.Equal(100, Main.addNumObject("Crystal", 60));
-
 		Character hero = Main.actions_manager.character_movement;
 		hero.damageCharacter(50);
 		Params.increaseExp(1500);
@@ -112,12 +103,12 @@ public class BehaviourTests : GameTest
 		loader.LoadScene();
 		Run("wait 0.1");
 		Assert.NotNull(GameObject.Find("/Canvas"));
-		Assert.Equal(0, Debug.ErrorCount);
 		loader.scene = "LoadingScene";
 		loader.LoadScene();
 		Run("wait 0.1");
 		Assert.Null(GameObject.Find("/Canvas"));
 		Assert.NotNull(GameObject.Find("/CanvasTitle"));
+		Assert.Equal(0, Debug.ErrorCount);
 	}
 
 	// Job 23: the UI kit's databases, by index and by id (the first with it; null for none).
