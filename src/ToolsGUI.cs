@@ -32,6 +32,15 @@ public class ToolsGUI : MonoBehaviour
 		markTool(n);
 	}
 
+	/// <summary>
+	/// The spell buttons: 1 electro, 2 fire, 3 toad, 4 ice; spells are cast with the staff.
+	/// </summary>
+	public void selectSpell(int n)
+	{
+		MainActivity.getInstance().spell_selected = n;
+		selectTool(7);
+	}
+
 	void markTool(int n)
 	{
 		for (int i = 0; i < tool_icons.Length; i++)

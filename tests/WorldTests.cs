@@ -170,7 +170,7 @@ public class WorldTests : GameTest
 		Tap(far);
 		Assert.Equal(100, Hit(far));
 		Assert.Equal(19, Main.getNumObject("Crystal"));
-		Main.spell_selected = 2;
+		Run("press /Canvas/ToolsGUI ToolsGUI selectSpell 2");
 		Tap(far);
 		Assert.Equal(12 * far.FIRE_DAMAGE, Hit(far));
 		Assert.Equal(16, Main.getNumObject("Crystal"));
