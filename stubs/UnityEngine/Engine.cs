@@ -395,11 +395,14 @@ namespace UnityEngine
 			int[] order = new int[n];
 			for (int i = 0; i < n; i++) { lo[i] = x[i] - r[i]; order[i] = i; }
 			Array.Sort(lo, order);
+			// next[m]: the first hearer at or after m in that order, so a deaf collider skips to hearers.
+			int[] next = new int[n + 1];
+			next[n] = n;
+			for (int m = n - 1; m >= 0; m--) next[m] = hears[order[m]] ? m : next[m + 1];
 			for (int k = 0; k < n; k++)
-				for (int m = k + 1, i = order[k]; m < n && lo[m] < x[i] + r[i]; m++)
+				for (int i = order[k], m = hears[i] ? k + 1 : next[k + 1]; m < n && lo[m] < x[i] + r[i]; m = hears[i] ? m + 1 : next[m + 1])
 				{
 					int j = order[m];
-					if (!hears[i] && !hears[j]) continue;
 					float dx = x[i] - x[j], dy = y[i] - y[j], dz = z[i] - z[j], rr = r[i] + r[j];
 					if (dx * dx + dy * dy + dz * dz >= rr * rr) continue;
 					Collider a = live[i], b = live[j];
