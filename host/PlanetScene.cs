@@ -176,6 +176,8 @@ public static class PlanetScene
 		tree.leaves.SetActive(false);
 		tree.ground_wood.SetActive(false);
 		tree.icon.SetActive(false);
+		tree.icon.AddComponent<Image>();
+		tree.icon.AddComponent<lookAtCamera>();
 		// Fruits hang at the foot of the trunk: with no physics here, shaken ones stay where they
 		// hung, and there they don't stand between the camera and the tree.
 		tree.fruits_nodes = new GameObject[3];
@@ -286,6 +288,9 @@ public static class PlanetScene
 		MainGUI main_gui = Gui<MainGUI>("MainGUI", c);
 		Panel(main_gui, "dialog_panel", "dialog_text", "dialog_portrait");
 		Panel(main_gui, "counter_panel", "counter_icon", "counter_text");
+		main_gui.counter_panel.AddComponent<ScaleOnEnable>();
+		Put(main_gui, main_gui.transform, "wish_star");
+		main_gui.wish_star.AddComponent<StarAnimation>();
 		Panel(main_gui, "character_GUI", "health_text", "health_bar", "level_text", "crystals_text", "exp_text", "exp_bar");
 		List<string> icons = new List<string>(craft.keys);
 		icons.AddRange(more_icons);
@@ -303,10 +308,10 @@ public static class PlanetScene
 		Transform alerts = Ui("AlertsGUI", c).transform;
 		foreach (string advice in new[] { "MeteoAdvice", "RainAdvice", "InfectAdvice", "SpaceshipAdvice" })
 		{
-			Ui(advice, alerts, typeof(Image));
+			Ui(advice, alerts, typeof(Image), typeof(ScaleAnimation));
 		}
 		// MainActivity reads child 1 (icon), 3 (amount) and 4 / 1 (the button's text).
-		Transform video = Ui("VideoRewardAdvice", alerts, typeof(Image)).transform;
+		Transform video = Ui("VideoRewardAdvice", alerts, typeof(Image), typeof(ScaleAnimation)).transform;
 		Ui("Title", video, typeof(Text));
 		Ui("Icon", video, typeof(Image));
 		Ui("Label", video, typeof(Text));
