@@ -99,6 +99,10 @@ public static class PlanetScene
 		Ground(Pickable("Wood1", p, "Wood", 3), -3f, 0f);
 		Ground(Pickable("Pinion1", p, "Pinion", 1), 3f, 0f);
 		Ground(Pickable("Champignon1", p, "Champignon", 1), 6f, -3f);
+		// Markers on bare ground, one beyond the trees: a tap on one is a tap on the planet there.
+		Ground(Obj("Spot1", p), 0f, -3f, 0f);
+		Ground(Obj("Spot2", p), -3f, -6f, 0f);
+		Ground(Obj("Spot3", p), 1.5f, 8.5f, 0f);
 		return root;
 	}
 
@@ -237,7 +241,11 @@ public static class PlanetScene
 		Obj("Special_effect", t, typeof(ParticleSystem));
 		Ui("TimeStatus", t, typeof(TimeStatusController));
 		Ui("EnemyStatus", t, typeof(EnemyStatusController));
+		Enemy("Bug", t, EnemyController.ENEMY_TYPE.BUG, 0);
 		Enemy("Lyme", t, EnemyController.ENEMY_TYPE.LYME, 0);
+		Enemy("Poison_flower", t, EnemyController.ENEMY_TYPE.POISON_FLOWER, 2);
+		Enemy("Giant_bee", t, EnemyController.ENEMY_TYPE.GIANT_BEE, 0);
+		Enemy("Carnivorous_plant", t, EnemyController.ENEMY_TYPE.CARNIVOROUS_PLANT, 0);
 		Enemy("Bat", t, EnemyController.ENEMY_TYPE.BAT, 0);
 		Enemy("Venom_spider", t, EnemyController.ENEMY_TYPE.VENOM_SPIDER, 3);
 		Enemy("Fire_demon", t, EnemyController.ENEMY_TYPE.FIRE_DEMON, 0);
@@ -378,7 +386,8 @@ public static class PlanetScene
 		shop.Seller_slots_parent = Ui("SellerSlots", shop.transform).transform;
 		shop.seller_slot1 = Ui("SellerSlot", shop.Seller_slots_parent, typeof(Button));
 		Ui<Text>("Text", Ui("Price", shop.seller_slot1.transform).transform);
-		Ui("Icon", shop.seller_slot1.transform, typeof(Image));
+		// The slot's placeholder icon: ShopGUI reads every slot's sprite name when it looks a good up.
+		Ui<Image>("Icon", shop.seller_slot1.transform).sprite = new Sprite("SellerSlot");
 		Ui<Text>("Text", Ui("Count", shop.seller_slot1.transform).transform);
 		Transform cart = Ui("Cart", shop.transform).transform;
 		for (int i = 0; i < shop.buyer_slots.Length; i++)

@@ -109,6 +109,17 @@ public static class Player
 		// A path may hold spaces ("/Main Camera"), except in press.
 		string path = verb == "press" ? words[1] : line.Substring(verb.Length).Trim();
 		GameObject go = GameObject.Find(path);
+		// Same-named siblings (a panel's cloned slots) are told apart by their index under the
+		// parent, as show lists them: "/Canvas/ShopGUI/SellerSlots/12".
+		int slash = path.LastIndexOf('/');
+		if (go == null && slash > 0 && int.TryParse(path.Substring(slash + 1), out int index))
+		{
+			GameObject parent = GameObject.Find(path.Substring(0, slash));
+			if (parent != null && index < parent.transform.childCount && parent.transform.GetChild(index).gameObject.activeSelf)
+			{
+				go = parent.transform.GetChild(index).gameObject;
+			}
+		}
 		if (go == null)
 		{
 			Console.WriteLine("error: no active object at " + path);

@@ -8,8 +8,8 @@ using UnityEngine;
 public class EnemiesManager : MonoBehaviour
 {
 	public List<EnemyController> enemies_controllers = new List<EnemyController>();
-	// Template names, in the order the hero's level brings them.
-	public string[] enemy_templates = { "Lyme", "Bat", "Venom_spider", "Fire_demon" };
+	// Template names, in the order the hero's level brings them (that of the fight wishes' drops).
+	public string[] enemy_templates = { "Bug", "Lyme", "Poison_flower", "Giant_bee", "Venom_spider", "Carnivorous_plant", "Bat", "Fire_demon" };
 
 	private const int MAX_ENEMIES = 5;
 

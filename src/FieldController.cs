@@ -107,6 +107,18 @@ public class FieldController : MonoBehaviour, ITouchableObject
 			infection_time = Time.time;
 			infection_effect.SetActive(true);
 		}
+		else if (field_state != FIELD_STATE.PLANT)
+		{
+			// MainActivity raises the alert for whichever field it picks: the insects go to a growing one.
+			foreach (FieldController field in transform.parent.GetComponentsInChildren<FieldController>())
+			{
+				if (field.field_state == FIELD_STATE.PLANT && !field.b_infected)
+				{
+					field.infectField();
+					return;
+				}
+			}
+		}
 	}
 
 	/// <summary>

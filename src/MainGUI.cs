@@ -65,6 +65,17 @@ public class MainGUI : MonoBehaviour
 	void Start()
 	{
 		updateExp();
+		// Rewards left waiting in an earlier session light the star again.
+		WishActivity wishes = WishActivity.getInstance();
+		wishes.init();
+		for (int t = 0; t < wishes.wishes.Length; t++)
+		{
+			int current = wishes.types_current_wish[t];
+			if (current < wishes.wishes[t].Count && wishes.types_current_wish_counter[t] >= wishes.wishes[t][current].n_objective)
+			{
+				wish_star.SetActive(true);
+			}
+		}
 	}
 
 	public void TypeTextMessage(string message, int emotion = 0, int character = 0)
@@ -165,6 +176,8 @@ public class MainGUI : MonoBehaviour
 	public void showCharacterGUI()
 	{
 		character_GUI.SetActive(true);
+		// The crystal cap follows the altar, which may have been upgraded meanwhile.
+		updateCharacterStatus();
 	}
 
 	public void hideCharacterGUI()

@@ -1,9 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
-/// Announces a recipe just learned for a few seconds.
+/// Announces a recipe just learned for a few seconds; recipes learned together (a house level,
+/// a book) are announced one after another.
 /// </summary>
 public class RecipeNotifyController : MonoBehaviour
 {
@@ -13,8 +15,8 @@ public class RecipeNotifyController : MonoBehaviour
 	public Text recipe_name;
 
 	private const float SHOW_TIME = 3f;
-	// A newer notice keeps the panel up for its own full time.
-	private int notify_id = 0;
+	// The recipe announced now comes first.
+	private Queue<string> waiting = new Queue<string>();
 
 	void Awake()
 	{
@@ -23,21 +25,26 @@ public class RecipeNotifyController : MonoBehaviour
 
 	public void showNotify(string key)
 	{
-		notify_id++;
-		title_text.text = Language.Get("new_recipe", "General").ToUpper();
-		recipe_icon.sprite = MainActivity.getInstance().main_GUI.getIcon(key);
-		recipe_name.text = Language.Get(key, "Products");
-		notify_panel.SetActive(true);
-		SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.bell, 0f, false, 1f);
-		StartCoroutine(HideNotify(notify_id));
+		waiting.Enqueue(key);
+		if (waiting.Count == 1)
+		{
+			StartCoroutine(Notify());
+		}
 	}
 
-	IEnumerator HideNotify(int id)
+	IEnumerator Notify()
 	{
-		yield return new WaitForSeconds(SHOW_TIME);
-		if (id == notify_id)
+		while (waiting.Count > 0)
 		{
-			notify_panel.SetActive(false);
+			string key = waiting.Peek();
+			title_text.text = Language.Get("new_recipe", "General").ToUpper();
+			recipe_icon.sprite = MainActivity.getInstance().main_GUI.getIcon(key);
+			recipe_name.text = Language.Get(key, "Products");
+			notify_panel.SetActive(true);
+			SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.bell, 0f, false, 1f);
+			yield return new WaitForSeconds(SHOW_TIME);
+			waiting.Dequeue();
 		}
+		notify_panel.SetActive(false);
 	}
 }
