@@ -74,14 +74,6 @@ public class SoundManagerActivity : Activity
 		return true;
 	}
 
-	public override bool finish()
-	{
-		if (_state == State.CLOSED || _state == State.CLOSING)
-			return true;
-		setState = State.CLOSED;
-		return true;
-	}
-
 	/// <summary>
 	/// Reuses a source whose sound has ended, else adds one.
 	/// </summary>

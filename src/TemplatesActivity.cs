@@ -35,14 +35,6 @@ public class TemplatesActivity : Activity
 		return true;
 	}
 
-	public override bool finish()
-	{
-		if (_state == State.CLOSED || _state == State.CLOSING)
-			return true;
-		setState = State.CLOSED;
-		return true;
-	}
-
 	public GameObject getTemplateGObyName(string name)
 	{
 		// Objects may ask for a template in their Start, before Main.Start has run init.

@@ -40,14 +40,6 @@ public class Visor3DActivity : Activity
 		return true;
 	}
 
-	public override bool finish()
-	{
-		if (_state == State.CLOSED || _state == State.CLOSING)
-			return true;
-		setState = State.CLOSED;
-		return true;
-	}
-
 	/// <summary>
 	/// Mostly above the hero along the planet normal, leaning back toward the zoomed-out view.
 	/// </summary>

@@ -128,14 +128,6 @@ public class WishActivity : Activity
 		return true;
 	}
 
-	public override bool finish()
-	{
-		if (_state == State.CLOSED || _state == State.CLOSING)
-			return true;
-		setState = State.CLOSED;
-		return true;
-	}
-
 	public void updateCondition(int type, int id, int n)
 	{
 		// Game objects may report in their Start, before Main.Start has run init.
