@@ -28,6 +28,19 @@ public class Activity : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A singleton activity made on first use, as MainActivity.getInstance makes itself: registered,
+	/// grouped and on the exception list.
+	/// </summary>
+	protected static T create<T>() where T : Activity
+	{
+		T activity = new GameObject(typeof(T).Name).AddComponent<T>();
+		ActivityManager.getInstance().register(activity);
+		moveToActivitiesGroup(activity);
+		ActivityManager.getInstance().addActivityToExceptionList(activity);
+		return activity;
+	}
+
+	/// <summary>
 	/// The group is a plain scene root, so a scene load destroys it with every activity in it.
 	/// </summary>
 	public static void moveToActivitiesGroup(Activity a)

@@ -51,12 +51,7 @@ public class SoundManagerActivity : Activity
 	public static SoundManagerActivity getInstance()
 	{
 		if (_instance == null)
-		{
-			_instance = new GameObject("SoundManagerActivity").AddComponent<SoundManagerActivity>();
-			ActivityManager.getInstance().register(_instance);
-			Activity.moveToActivitiesGroup(_instance);
-			ActivityManager.getInstance().addActivityToExceptionList(_instance);
-		}
+			_instance = create<SoundManagerActivity>();
 		return _instance;
 	}
 

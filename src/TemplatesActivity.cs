@@ -13,12 +13,7 @@ public class TemplatesActivity : Activity
 	public static TemplatesActivity getInstance()
 	{
 		if (_instance == null)
-		{
-			_instance = new GameObject("TemplatesActivity").AddComponent<TemplatesActivity>();
-			ActivityManager.getInstance().register(_instance);
-			Activity.moveToActivitiesGroup(_instance);
-			ActivityManager.getInstance().addActivityToExceptionList(_instance);
-		}
+			_instance = create<TemplatesActivity>();
 		return _instance;
 	}
 

@@ -18,12 +18,7 @@ public class Visor3DActivity : Activity
 	public static Visor3DActivity getInstance()
 	{
 		if (_instance == null)
-		{
-			_instance = new GameObject("Visor3DActivity").AddComponent<Visor3DActivity>();
-			ActivityManager.getInstance().register(_instance);
-			Activity.moveToActivitiesGroup(_instance);
-			ActivityManager.getInstance().addActivityToExceptionList(_instance);
-		}
+			_instance = create<Visor3DActivity>();
 		return _instance;
 	}
 

@@ -104,12 +104,7 @@ public class WishActivity : Activity
 	public static WishActivity getInstance()
 	{
 		if (_instance == null)
-		{
-			_instance = new GameObject("WishActivity").AddComponent<WishActivity>();
-			ActivityManager.getInstance().register(_instance);
-			Activity.moveToActivitiesGroup(_instance);
-			ActivityManager.getInstance().addActivityToExceptionList(_instance);
-		}
+			_instance = create<WishActivity>();
 		return _instance;
 	}
 
