@@ -123,12 +123,7 @@ public class BuildsManager : MonoBehaviour
 		// Only a building placed in play arrives without an id.
 		if (build.id_build == -1)
 		{
-			build.id_build = FIRST_PLACED_ID;
-			while (placed_ids.Contains(build.id_build))
-			{
-				build.id_build++;
-			}
-			placed_ids.Add(build.id_build);
+			build.id_build = nextFreeId(placed_ids, FIRST_PLACED_ID);
 			writeIds("builds_placed", placed_ids);
 			AppPlayerPrefs.recordValue("build_" + build.id_build + "_type", build.build_type, AppPlayerPrefs.PARAM_TYPE.INT);
 			AppPlayerPrefs.recordValue("build_" + build.id_build + "_position", positionToString(build.transform.localPosition), AppPlayerPrefs.PARAM_TYPE.INT);
@@ -163,6 +158,20 @@ public class BuildsManager : MonoBehaviour
 	public int getNumTotalBuilds()
 	{
 		return placed_ids.Count;
+	}
+
+	/// <summary>
+	/// The first id from first up not in ids, which it joins.
+	/// </summary>
+	public static int nextFreeId(List<int> ids, int first)
+	{
+		int id = first;
+		while (ids.Contains(id))
+		{
+			id++;
+		}
+		ids.Add(id);
+		return id;
 	}
 
 	/// <summary>

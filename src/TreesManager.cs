@@ -58,12 +58,7 @@ public class TreesManager : MonoBehaviour
 		// Only a tree planted in play arrives without an id.
 		if (tree.id_tree == -1)
 		{
-			tree.id_tree = FIRST_PLANTED_ID;
-			while (planted_ids.Contains(tree.id_tree))
-			{
-				tree.id_tree++;
-			}
-			planted_ids.Add(tree.id_tree);
+			tree.id_tree = BuildsManager.nextFreeId(planted_ids, FIRST_PLANTED_ID);
 			BuildsManager.writeIds("trees_planted", planted_ids);
 			AppPlayerPrefs.recordValue("tree_" + tree.id_tree + "_type", tree.tree_type, AppPlayerPrefs.PARAM_TYPE.INT);
 			AppPlayerPrefs.recordValue("tree_" + tree.id_tree + "_position", BuildsManager.positionToString(tree.transform.localPosition), AppPlayerPrefs.PARAM_TYPE.INT);
