@@ -151,7 +151,7 @@ namespace UnityEngine
 		static void Deactivate(MonoBehaviour b)
 		{
 			if (b.on) { b.on = false; Call(b, "OnDisable"); }
-			StopCoroutines(b, null);
+			StopCoroutines(b);
 		}
 		internal static void EnabledChanged(MonoBehaviour b)
 		{
@@ -209,7 +209,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.components)
 			{
-				if (c is MonoBehaviour b) { StopCoroutines(b, null); if (b.awoken) Call(b, "OnDestroy"); }
+				if (c is MonoBehaviour b) { StopCoroutines(b); if (b.awoken) Call(b, "OnDestroy"); }
 				c.destroyed = true;
 			}
 			go.destroyed = true;
@@ -236,10 +236,10 @@ namespace UnityEngine
 			Resume(c);
 			return c;
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in coroutines)
-				if (ReferenceEquals(c.owner, owner) && (routine == null || c.routine == routine)) c.done = true;
+				if (ReferenceEquals(c.owner, owner)) c.done = true;
 		}
 		static void Resume(Coroutine c)
 		{

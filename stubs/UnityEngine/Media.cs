@@ -76,7 +76,6 @@ namespace UnityEngine
 			foreach (AnimationState s in states.Values) { s.playing = false; s.time = 0; }
 			queue.Clear();
 		}
-		public bool IsPlaying(string name) => states.TryGetValue(name, out AnimationState s) && s.playing;
 		public bool isPlaying
 		{
 			get { foreach (AnimationState s in states.Values) if (s.playing) return true; return false; }

@@ -65,7 +65,6 @@ namespace UnityEngine
 			active_self = value;
 			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type t)
@@ -146,7 +145,6 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type t) => gameObject.GetComponent(t);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -169,9 +167,7 @@ namespace UnityEngine
 		// awoken: Awake ran; on: OnEnable ran with no OnDisable since; started: Start ran.
 		internal bool awoken, on, started;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
+		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 
 	public class ScriptableObject : Object

@@ -66,7 +66,6 @@ namespace UnityEngine
 		static int count;
 		internal readonly int id = ++count;
 		[field: SerializeField] public bool enabled { get; set; } = true;
-		[field: SerializeField] public bool isTrigger { get; set; }
 		internal abstract Vector3 WorldCenter();
 		internal abstract float WorldRadius();
 		internal abstract bool Hit(Ray ray, out float t);

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Time, Input, Screen, QualitySettings, Application, PlayerPrefs, Debug and Resources.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -13,8 +12,6 @@ namespace UnityEngine
 		internal static double now, unscaled;
 		public static float time => (float)now;
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime => (float)unscaled;
-		public static float realtimeSinceStartup => (float)unscaled;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 
@@ -126,8 +123,6 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out string v) ? v : defaultValue;
 		public static void SetString(string key, string value) => Data[key] = value;
-		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-		public static void SetInt(string key, int value) => Data[key] = value.ToString(CultureInfo.InvariantCulture);
 		public static bool HasKey(string key) => Data.ContainsKey(key);
 		public static void DeleteAll() => Data.Clear();
 		public static void Save()

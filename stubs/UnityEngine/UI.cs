@@ -58,8 +58,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
-		public void RemoveAllListeners() => calls.Clear();
 		// As when the event system delivers a click, a listener's exception is logged and the others still run.
 		public void Invoke()
 		{
