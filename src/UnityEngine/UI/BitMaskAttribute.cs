@@ -5,10 +5,6 @@ namespace UnityEngine.UI {
 	/// Marks an enum field to be edited as a bitmask of the given flags type.
 	/// </summary>
 	public class BitMaskAttribute : PropertyAttribute {
-		public System.Type propType;
-
-		public BitMaskAttribute(System.Type aType){
-			propType = aType;
-		}
+		public BitMaskAttribute(System.Type aType){}
 	}
 }

@@ -5,20 +5,6 @@ namespace UnityEngine.UI {
 	/// The equipment slot an item goes to.
 	/// </summary>
 	public enum UIEquipmentType {
-		None,
-		Head,
-		Necklace,
-		Shoulders,
-		Chest,
-		Back,
-		Bracers,
-		Gloves,
-		Belt,
-		Pants,
-		Boots,
-		Finger,
-		Trinket,
-		Weapon_MainHand,
-		Weapon_OffHand
+		None
 	}
 }

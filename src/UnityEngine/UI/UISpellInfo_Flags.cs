@@ -6,10 +6,6 @@ namespace UnityEngine.UI {
 	/// </summary>
 	[System.Flags]
 	public enum UISpellInfo_Flags {
-		None = 0,
-		Passive = 1,
-		InstantCast = 2,
-		PowerCostInPct = 4,
-		IgnoreGlobalCooldown = 8
+		None = 0
 	}
 }
