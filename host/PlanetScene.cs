@@ -77,11 +77,6 @@ public static class PlanetScene
 		Ground(Tree("Pine1", trees, "Pine1", "nut"), -3f, 6f);
 		Ground(Tree("Encine1", trees, "Encine1", "bellota"), 0f, 6f).AddComponent<BurnController>();
 		Ground(Tree("Bush", trees, "Bush", "berry"), 3f, 6f);
-		// The scene's trees go on from their saved state; the templates' start as seeds.
-		foreach (TreeController tree in trees.GetComponentsInChildren<TreeController>())
-		{
-			tree.pre_exist = true;
-		}
 
 		Obj("Enemies", p, typeof(EnemiesManager));
 		Ship(p);

@@ -21,10 +21,6 @@ public class Gui : MonoBehaviour
 	void setVisible(bool b_visible)
 	{
 		CanvasGroup canvas_group = GetComponent<CanvasGroup>();
-		if (canvas_group == null)
-		{
-			canvas_group = gameObject.AddComponent<CanvasGroup>();
-		}
 		canvas_group.alpha = b_visible ? 1f : 0f;
 		canvas_group.interactable = b_visible;
 		canvas_group.blocksRaycasts = b_visible;
