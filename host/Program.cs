@@ -27,7 +27,7 @@ public static class Program
 }
 
 /// <summary>
-/// The player's side: launches the game and runs commands (wait, tap, press, click, key, show, quit).
+/// The player's side: launches the game and runs commands (wait, tap, press, click, key, show, drag, quit).
 /// </summary>
 public static class Player
 {
@@ -80,7 +80,7 @@ public static class Player
 		Console.WriteLine("> " + line);
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		string verb = words[0];
-		if (verb != "quit" && words.Length < (verb == "press" ? 4 : 2))
+		if (verb != "quit" && words.Length < (verb == "press" ? 4 : verb == "drag" ? 3 : 2))
 		{
 			Console.WriteLine("error: missing argument: " + line);
 			return;
@@ -93,6 +93,22 @@ public static class Player
 		if (verb == "key")
 		{
 			Input.SimulateKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+			Engine.Step();
+			return;
+		}
+		if (verb == "drag")
+		{
+			// A finger down at the screen's centre, moved over half a second (too long for a tap), then lifted.
+			Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			Vector3 by = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+			Input.SimulateMouseDown(from);
+			Engine.Step();
+			for (int i = 1; i <= 15; i++)
+			{
+				Input.SimulateMouseMove(from + by * (i / 15f));
+				Engine.Step();
+			}
+			Input.SimulateMouseUp(from + by);
 			Engine.Step();
 			return;
 		}

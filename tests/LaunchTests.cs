@@ -31,6 +31,8 @@ public class LaunchTests : GameTest
 		Assert.Equal(0f, Title.menu_canvas_group.alpha);
 		Assert.True(Main.b_events_locked);
 		Assert.False(RotationOn);
+		Run("drag 100 0");
+		Assert.Equal(Quaternion.identity, GameObject.Find("/Planet/Planet_null").transform.rotation);
 		Run("wait 35");
 		Assert.Equal("Help Arco make his little planet grow!", Title.ini_text.text);
 		Assert.Equal("1", Pref("First_ini"));
@@ -56,6 +58,10 @@ public class LaunchTests : GameTest
 		Play();
 		Assert.False(Main.b_events_locked);
 		Assert.True(RotationOn);
+		// A drag turns the planet to the right; it is no tap, so the hero stays.
+		Run("drag 100 0");
+		Assert.Equal(330f, GameObject.Find("/Planet/Planet_null").transform.eulerAngles.y, 1);
+		Assert.False(Main.actions_manager.character_movement.b_movement);
 		Assert.Null(GameObject.Find("/CanvasTitle/MainTitle"));
 		Assert.Equal("Hi, I'm Arco! This little planet is my home. Let's make it grow!", Main.main_GUI.dialog_text.text);
 		Assert.Equal("1", Pref("Presentation_done"));
