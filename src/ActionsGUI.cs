@@ -148,7 +148,14 @@ public class ActionsGUI : MonoBehaviour
 
 	public void upgradeBuild()
 	{
-		BuildController build = MainActivity.getInstance().actions_manager.selected_GO.GetComponent<BuildController>();
+		// A tap elsewhere since the panel opened changed the selection.
+		GameObject selected = MainActivity.getInstance().actions_manager.selected_GO;
+		BuildController build = selected ? selected.GetComponent<BuildController>() : null;
+		if (build == null)
+		{
+			hide();
+			return;
+		}
 		List<List<Mat>> materials = MainActivity.getInstance().builds_manager.getBuild(build.build_type).materials;
 		if (build.build_level >= materials.Count) return;
 

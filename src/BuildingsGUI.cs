@@ -206,6 +206,31 @@ public class BuildingsGUI : Gui {
 			well_icon.transform.parent.GetComponent<Button>().interactable = true;
 		}
 
+		//Bridge
+		all_enabled = true;
+		//wood
+		if(wood < MainActivity.getInstance().builds_manager.Bridge.materials[0][0].number)
+		{
+			bridge_mat0.color = Params.color_disable;
+			all_enabled = false;
+		}
+		else
+		{
+			bridge_mat0.color = Params.color_enable;
+		}
+		//stone
+		if(stone < MainActivity.getInstance().builds_manager.Bridge.materials[0][1].number)
+		{
+			bridge_mat1.color = Params.color_disable;
+			all_enabled = false;
+		}
+		else
+		{
+			bridge_mat1.color = Params.color_enable;
+		}
+		bridge_icon.color = all_enabled ? icon_color_enable : icon_color_disable;
+		bridge_icon.transform.parent.GetComponent<Button>().interactable = all_enabled;
+
         //Mine
         all_enabled = true;
         //wood

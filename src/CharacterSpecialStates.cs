@@ -51,6 +51,31 @@ public class CharacterSpecialStates : MonoBehaviour
 		states_end[state] = Time.time + STATE_TIME[(int)state];
 	}
 
+	/// <summary>
+	/// A potion button: drinks one potion held. Health heals and ends the poison, Gulliver makes
+	/// the hero a giant, Invisibility hides him from enemies.
+	/// </summary>
+	public void usePotion(string key)
+	{
+		if (MainActivity.getInstance().getNumObject(key) == 0)
+		{
+			MainActivity.getInstance().TypeTextMessage(Language.Get("no_potion", "Arco_dialog"), 1, 0);
+			return;
+		}
+		if (key == "Health_potion")
+		{
+			removePoisonedState();
+			GetComponent<Character>().cureCharacter(GetComponent<Character>().MAX_PV);
+		}
+		else if (key == "Gulliver_potion")
+			setSpecialState(SPECIAL_STATE.GIANT);
+		else if (key == "Invisibility_potion")
+			setSpecialState(SPECIAL_STATE.INVISIBLE);
+		else
+			return;
+		MainActivity.getInstance().removeNumObject(key, 1);
+	}
+
 	public void removePoisonedState()
 	{
 		removeState(SPECIAL_STATE.POISONED);

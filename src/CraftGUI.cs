@@ -215,8 +215,13 @@ public class CraftGUI : Gui
 		return true;
 	}
 
-	public void craft(string key)
+	/// <summary>
+	/// A recipe slot's button: crafts the recipe that slot shows.
+	/// </summary>
+	public void craft(int slot)
 	{
+		string key = recipe_keys[slot];
+		if (key == null) return;
 		if (!hasMaterials(key))
 		{
 			MainActivity.getInstance().TypeTextMessage(Language.Get("no_materials", "Arco_dialog"), 1, 0);

@@ -42,7 +42,7 @@ public static class Params
 	public const int PLANT_TREE_ACTION = 20;
 	public const int BUILDING_ACTION_EXP = 30;
 
-	public const int MAX_NUMBER_UNIQUE_OBJECT = 999;
+	public const int MAX_NUMBER_UNIQUE_OBJECT = 99999;
 	public const int PM_PER_ALTAR_LV = 50;
 	public const int MAX_NUMBER_BUILDS = 10;
 	public const int MAX_NUMBER_TREES = 15;

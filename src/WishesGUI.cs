@@ -52,11 +52,9 @@ public class WishesGUI : Gui{
 				}
 			}
 
-			// Below level 3 the fourth track is hidden regardless of its state; this check sits
-			// inside the loop but only ever touches index 3.
-			if (MainActivity.getInstance ().getNumObject ("LEVEL") < 3) {
-				wishes [3].SetActive (false);
-			}
+			// Below level 3 the fourth track is hidden regardless of its state, from level 3 on it
+			// shows; this check sits inside the loop but only ever touches index 3.
+			wishes [3].SetActive (MainActivity.getInstance ().getNumObject ("LEVEL") >= 3);
 		}
 
 		wish_counter.text = MainActivity.getInstance ().getNumObject ("Wish").ToString ();

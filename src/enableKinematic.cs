@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Lets a dropped object fall for a moment, then holds it still again.
+/// Lets a dropped object fall for a moment, in the planet's gravity window, then holds it still again.
 /// </summary>
 public class enableKinematic : MonoBehaviour
 {
@@ -17,6 +17,7 @@ public class enableKinematic : MonoBehaviour
 		GetComponent<Rigidbody>().isKinematic = false;
 		b_falling = true;
 		fall_end = Time.time + FALL_TIME;
+		MainActivity.getInstance().enableGravity();
 	}
 
 	void Update()

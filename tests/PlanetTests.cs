@@ -146,6 +146,7 @@ public class PlanetTests : GameTest
 		Run("wait 1");
 		Assert.Equal(0, pine.fruits_nodes[0].transform.childCount);
 		Assert.NotNull(GameObject.Find(P + "nut(Clone)"));
+		Assert.True(Main.GravityController.activeSelf);
 
 		Tool(2);
 		int exp = Main.getNumObject("EXP_POINTS");
@@ -300,9 +301,9 @@ public class PlanetTests : GameTest
 	public void CountersAreClampedAndCrystalsCappedByTheAltar()
 	{
 		Play();
-		Main.setNumObject("Wood", 990);
+		Main.setNumObject("Wood", 99990);
 		Assert.Equal(Params.MAX_NUMBER_UNIQUE_OBJECT, Main.addNumObject("Wood", 20));
-		Assert.Equal("999", Get<UnityEngine.UI.Text>(P + "Resources/Wood").text);
+		Assert.Equal("99999", Get<UnityEngine.UI.Text>(P + "Resources/Wood").text);
 		Assert.Equal(0, Main.addNumObject("Metal", -5));
 		Assert.Equal(0, Main.removeNumObject("Stone", 8));
 		Assert.Equal("0", Pref("Stone"));

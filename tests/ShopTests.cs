@@ -122,7 +122,7 @@ public class ShopTests : GameTest
 	{
 		Record("build_0_level", "3");
 		Play();
-		Main.setNumObject("Coin", 1005);
+		Main.addNumObject("Coin", 1005);
 		Merchant("Buyer");
 		Assert.Equal("1,005", Shop.user_coins_buyer.text);
 		Click(Slot("Desserts"));
@@ -284,6 +284,9 @@ public class ShopTests : GameTest
 		Assert.False(gui.wishes_complete_btn[0].activeSelf);
 		Run("press /Canvas/WishesGUI WishesGUI hide");
 		Assert.False(Main.main_GUI.wish_star.activeSelf);
+		Main.setNumObject("LEVEL", 3);
+		Run("press /Canvas/WishesGUI WishesGUI show");
+		Assert.True(gui.wishes[3].activeSelf);
 		Assert.Equal(0, Debug.ErrorCount);
 	}
 
@@ -321,20 +324,20 @@ public class ShopTests : GameTest
 		Assert.Equal("4 Wood  1 Metal", craft.recipe_materials[0].text);
 		Assert.False(craft.recipe_slots[1].gameObject.activeSelf);
 
-		Run("press /Canvas/CraftGUI CraftGUI craft Hoe");
+		Run("press /Canvas/CraftGUI CraftGUI craft 0");
 		Assert.Equal("2", Pref("Hoe_level"));
 		Assert.Equal(2, Main.getNumObject("Wood"));
 		Assert.Equal(1, Main.getNumObject("Metal"));
 		Assert.Equal("Hoe LV 2", craft.recipe_names[0].text);
 		Assert.Equal(Params.color_disable, craft.recipe_materials[0].color);
-		Run("press /Canvas/CraftGUI CraftGUI craft Hoe");
+		Run("press /Canvas/CraftGUI CraftGUI craft 0");
 		Assert.Equal("2", Pref("Hoe_level"));
 		Assert.Equal(2, Main.getNumObject("Wood"));
 
 		Record("Thread_enabled", "1");
 		Main.setNumObject("Cotton", 2);
 		Run("press /Canvas/CraftGUI CraftGUI loadPage 2");
-		Run("press /Canvas/CraftGUI CraftGUI craft Thread");
+		Run("press /Canvas/CraftGUI CraftGUI craft 0");
 		Assert.Equal(1, Main.getNumObject("Thread"));
 		Assert.Equal(0, Main.getNumObject("Cotton"));
 		Assert.Equal("Thread (1)", craft.recipe_names[0].text);
@@ -350,6 +353,12 @@ public class ShopTests : GameTest
 		Run("press /Canvas/CraftGUI CraftGUI loadPage 1");
 		Assert.Equal("Axe LV 1", craft.recipe_names[0].text);
 		Assert.Equal("Hoe LV 2", craft.recipe_names[1].text);
+		Main.setNumObject("Wood", 4);
+		Main.setNumObject("Metal", 1);
+		Run("press /Canvas/CraftGUI CraftGUI craft 1");
+		Assert.Equal("3", Pref("Hoe_level"));
+		// An empty slot crafts nothing.
+		Run("press /Canvas/CraftGUI CraftGUI craft 5");
 		Assert.Equal(0, Debug.ErrorCount);
 	}
 }

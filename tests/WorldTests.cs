@@ -47,7 +47,13 @@ public class WorldTests : GameTest
 		Assert.Equal(15, Main.getNumObject("Stone"));
 		Assert.Equal(1, Main.getNumObject("Merchant_enabled"));
 		Assert.True(Main.checkCraftRecipe("Fishing_Rod"));
-
+		// A ground tap under the open panel leaves no building selected: the upgrade only closes it.
+		Run("tap " + Builds + "House");
+		Run("wait 4");
+		Run("tap /Planet/Planet_null/Spot2");
+		Run("press /Canvas/ActionsGUI ActionsGUI upgradeBuild");
+		Assert.False(Main.actions_GUI.update_panel.activeSelf);
+		Assert.Equal("2", Pref("build_0_level"));
 		Assert.Equal(0, Debug.ErrorCount);
 
 		Relaunch();
@@ -217,9 +223,25 @@ public class WorldTests : GameTest
 		Assert.Equal("80/100", Main.main_GUI.health_text.text);
 		Hero.damageCharacter(4);
 		Assert.Equal(80, Hero.current_PV);
-		Hero.character_special_states.setSpecialState(CharacterSpecialStates.SPECIAL_STATE.GIANT);
+		const string Potion = "press /Planet/Planet_null/Character CharacterSpecialStates usePotion ";
+		Run(Potion + "Gulliver_potion");
+		Run("wait 1");
+		Assert.Equal(Language.Get("no_potion", "Arco_dialog"), Main.main_GUI.dialog_text.text);
+		Assert.False(Hero.isGiant());
+		Main.setNumObject("Gulliver_potion", 1);
+		Main.setNumObject("Invisibility_potion", 1);
+		Main.setNumObject("Health_potion", 1);
+		Run(Potion + "Gulliver_potion");
+		Run(Potion + "Invisibility_potion");
+		Assert.True(Hero.isGiant() && Hero.isInvisible());
+		Assert.Equal(0, Main.getNumObject("Gulliver_potion"));
 		Hero.damageCharacter(25);
 		Assert.Equal(78, Hero.current_PV);
+		Hero.character_special_states.setSpecialState(CharacterSpecialStates.SPECIAL_STATE.POISONED);
+		Run(Potion + "Health_potion");
+		Assert.Equal(100, Hero.current_PV);
+		Assert.False(Hero.character_special_states.FindState(CharacterSpecialStates.SPECIAL_STATE.POISONED));
+		Assert.Equal(0, Main.getNumObject("Health_potion"));
 
 		Hero.damageCharacter(2000);
 		Assert.Equal(0, Hero.current_PV);
@@ -262,6 +284,9 @@ public class WorldTests : GameTest
 		Assert.Equal((Color)new Color32(255, 109, 109, 255), gui.campfire_icon.color);
 		Assert.False(gui.campfire_icon.transform.parent.GetComponent<Button>().interactable);
 		Assert.True(gui.well_icon.transform.parent.GetComponent<Button>().interactable);
+		Assert.False(gui.bridge_icon.transform.parent.GetComponent<Button>().interactable);
+		Assert.Equal(Params.color_enable, gui.bridge_mat0.color);
+		Assert.Equal(Params.color_disable, gui.bridge_mat1.color);
 		Button mine = gui.mine_icon.transform.parent.GetComponent<Button>();
 		Button barn = gui.barn_icon.transform.parent.GetComponent<Button>();
 		Assert.True(mine.enabled && mine.interactable);
