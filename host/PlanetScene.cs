@@ -93,7 +93,13 @@ public static class PlanetScene
 		Ground(Obj("CrystalUnique", p, typeof(UniqueCrystalRockController)), -3f, -3f).tag = "Crystal";
 		Ground(Pickable("Wood1", p, "Wood", 3), -3f, 0f);
 		Ground(Pickable("Pinion1", p, "Pinion", 1), 3f, 0f);
+		// The gathering wishes ask to pick up three champignons and three mushrooms.
 		Ground(Pickable("Champignon1", p, "Champignon", 1), 6f, -3f);
+		Ground(Pickable("Champignon2", p, "Champignon", 1), 6f, -6f);
+		Ground(Pickable("Champignon3", p, "Champignon", 1), -6f, -6f);
+		Ground(Pickable("Mushroom1", p, "Mushroom", 1), 9f, -3f);
+		Ground(Pickable("Mushroom2", p, "Mushroom", 1), 9f, 0f);
+		Ground(Pickable("Mushroom3", p, "Mushroom", 1), -9f, 0f);
 		// Markers on bare ground, one beyond the trees: a tap on one is a tap on the planet there.
 		Ground(Obj("Spot1", p), 0f, -3f, 0f);
 		Ground(Obj("Spot2", p), -3f, -6f, 0f);

@@ -110,6 +110,20 @@ public class PlanetTests : GameTest
 		Assert.Equal(3, Main.getNumObject("Pinion"));
 		Assert.Equal("1", Pref("Axe_enabled"));
 		Assert.Equal("Axe", Main.main_GUI.GetComponentInChildren<RecipeNotifyController>().recipe_icon.sprite.name);
+
+		// The planet holds what the gathering wishes ask for: three champignons, then three mushrooms.
+		foreach (string key in new[] { "Champignon", "Mushroom" })
+		{
+			WishActivity.getInstance().types_current_wish[2] = key == "Champignon" ? 4 : 16;
+			WishActivity.getInstance().types_current_wish_counter[2] = 0;
+			for (int i = 1; i <= 3; i++)
+			{
+				Run("tap " + P + key + i);
+				Walk();
+				Run("wait 1");
+			}
+			Assert.Equal(3, WishActivity.getInstance().types_current_wish_counter[2]);
+		}
 		Assert.Equal(0, Debug.ErrorCount);
 	}
 
