@@ -193,6 +193,8 @@ public class Character : MonoBehaviour
         b_planting_tree = false;
         b_using_torch = false;
         b_spell = false;
+        b_using_bucket = false;
+        b_picking_object = false;
 
         MainActivity.getInstance().main_GUI.showCharacterGUI();
 
@@ -621,6 +623,7 @@ public class Character : MonoBehaviour
             b_using_bucket = true;
             anim.Stop();
             anim.CrossFade("UseBucket");
+            Vector3 water_position = MainActivity.getInstance().actions_manager.selected_GO.transform.position;
 
             // Water appears a quarter of the way into the clip, and the rest of the clip is waited
             // out before Idle.
@@ -628,7 +631,7 @@ public class Character : MonoBehaviour
 
             GameObject new_water = Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Water"));
             new_water.transform.SetParent(transform.parent);
-            new_water.transform.position = MainActivity.getInstance().actions_manager.selected_GO.transform.position;
+            new_water.transform.position = water_position;
 
             Vector3 normalized_vector = new_water.transform.position.normalized;
             new_water.transform.up = normalized_vector;
@@ -895,9 +898,9 @@ public class Character : MonoBehaviour
             // This half-second lets the queued Idle start before the tree changes.
             yield return new WaitForSeconds(0.5f);
 
-            // The tree may be gone after the wait, so its controller is checked again before it is
-            // felled.
-            if (Tree.GetComponent<TreeController>())
+            // The tree may be gone after the wait, so it and its controller are checked again before
+            // it is felled.
+            if (Tree != null && Tree.GetComponent<TreeController>())
             {
                 Tree.GetComponent<TreeController>().TreeCuted();
             }

@@ -254,6 +254,7 @@ public class ShopGUI : Gui
 							this.seller_inventory_slots[j].transform.GetChild(2).GetChild(0).        GetComponent<Text> ().text   = "1";
 							this.seller_inventory_slots[j].SetActive(true);
 							this.seller_inventory_slots[j].GetComponent<Button>().interactable = true;
+							slotIndx++;
 							break;
 						}
 					}
@@ -278,6 +279,7 @@ public class ShopGUI : Gui
 							this.seller_inventory_slots[j].transform.GetChild(2).GetChild(0).        GetComponent<Text> ().text   = "1";
 							this.seller_inventory_slots[j].SetActive(true);
 							this.seller_inventory_slots[j].GetComponent<Button>().interactable = true;
+							slotIndx++;
 							break;
 						}
 					}

@@ -23,6 +23,19 @@ public abstract class GameTest
 		return Player.Run(command);
 	}
 
+	// A finger tap on a point of the planet's surface, (x, y) units away from the hero's spot.
+	protected static Vector3 TapGround(float x, float y)
+	{
+		double a = System.Math.Sqrt(x * x + y * y) / Scenery.R;
+		Vector3 point = (new Vector3(0f, 0f, -(float)System.Math.Cos(a)) + new Vector3(x, y, 0f).normalized * (float)System.Math.Sin(a)) * Scenery.R;
+		Vector3 screen = Camera.main.WorldToScreenPoint(point);
+		Input.SimulateMouseDown(screen);
+		Engine.Step();
+		Input.SimulateMouseUp(screen);
+		Engine.Step();
+		return point;
+	}
+
 	/// <summary>
 	/// From the title to the game: the scene loads, Start unlocks events and rotation.
 	/// </summary>

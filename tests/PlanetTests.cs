@@ -26,19 +26,6 @@ public class PlanetTests : GameTest
 		return GameObject.Find(path).GetComponent<T>();
 	}
 
-	// A finger tap on a point of the planet's surface, (x, y) units away from the hero's spot.
-	static Vector3 TapGround(float x, float y)
-	{
-		double a = System.Math.Sqrt(x * x + y * y) / Scenery.R;
-		Vector3 point = (new Vector3(0f, 0f, -(float)System.Math.Cos(a)) + new Vector3(x, y, 0f).normalized * (float)System.Math.Sin(a)) * Scenery.R;
-		Vector3 screen = Camera.main.WorldToScreenPoint(point);
-		Input.SimulateMouseDown(screen);
-		Engine.Step();
-		Input.SimulateMouseUp(screen);
-		Engine.Step();
-		return point;
-	}
-
 	// Lets the hero walk until he stops (at the spot, or on reaching the tapped object).
 	static void Walk()
 	{
@@ -110,6 +97,12 @@ public class PlanetTests : GameTest
 		Assert.Equal(3, Main.getNumObject("Pinion"));
 		Assert.Equal("1", Pref("Axe_enabled"));
 		Assert.Equal("Axe", Main.main_GUI.GetComponentInChildren<RecipeNotifyController>().recipe_icon.sprite.name);
+
+		// The hero dies while picking up; back on his feet he picks up again.
+		Run("tap " + P + "Champignon1");
+		Walk();
+		Hero.damageCharacter(2000);
+		Run("wait 13");
 
 		// The planet holds what the gathering wishes ask for: three champignons, then three mushrooms.
 		foreach (string key in new[] { "Champignon", "Mushroom" })

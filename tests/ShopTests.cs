@@ -125,6 +125,9 @@ public class ShopTests : GameTest
 		Main.addNumObject("Coin", 1005);
 		Merchant("Buyer");
 		Assert.Equal("1,005", Shop.user_coins_buyer.text);
+		// The grid's rows (4 slots each, one to spare) reach the books too: 12 slots, 4 rows.
+		Assert.Equal(12, System.Array.FindAll(Shop.seller_inventory_slots, slot => slot.activeSelf).Length);
+		Assert.Equal(280, Shop.Seller_slots_parent.GetComponent<RectTransform>().sizeDelta.y);
 		Click(Slot("Desserts"));
 		Click(Slot("Dishes"));
 		Assert.Equal("- 1,500", Shop.coins_text.text);

@@ -392,6 +392,35 @@ public class WorldTests : GameTest
 		Assert.Equal(3, well.current_water_buckets);
 		Assert.Equal(1, Main.tool_selected);
 		Assert.Equal(0, Debug.ErrorCount);
+
+		// A tap on the ground while the water is on its way: the water still falls on the well.
+		TakeAndPour();
+		TapGround(2f, 0f);
+		Assert.Null(Main.actions_manager.selected_GO);
+		Run("wait 3");
+		Assert.Equal(3, well.current_water_buckets);
+		Assert.Equal(0, Debug.ErrorCount);
+		// The hero dies while pouring; after he is back the bucket still pours.
+		TakeAndPour();
+		Hero.damageCharacter(2000);
+		Run("wait 13");
+		Run("tap " + Builds + "Well(Clone)");
+		Run("wait 4");
+		Assert.Equal(3, well.current_water_buckets);
+		Assert.Equal(1, Main.tool_selected);
+	}
+
+	// Tool 9 from the well's panel, then a tap on the well: waits until the pour has begun.
+	static void TakeAndPour()
+	{
+		Run("tap " + Builds + "Well(Clone)");
+		Run("wait 4");
+		Run("press /Canvas/ActionsGUI ActionsGUI takeWaterBucket");
+		Run("tap " + Builds + "Well(Clone)");
+		for (int i = 0; i < 80 && Hero.anim["UseBucket"].time == 0f; i++)
+		{
+			Run("wait 0.05");
+		}
 	}
 
 	// Job 19: the torch lit at a burning campfire burns 15 s per Torch_level; water douses it.
