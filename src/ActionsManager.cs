@@ -25,8 +25,8 @@ public class ActionsManager : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             // Taps over UI never set the start time, but release still compares against the last
-            // time that was recorded. Input.GetTouch(0) throws when no touch is active.
-            if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // time that was recorded. With no touch (a mouse), the mouse pointer (-1) is asked.
+            if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 ini_action_time = Time.time;
             }

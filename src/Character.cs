@@ -52,11 +52,14 @@ public class Character : MonoBehaviour
             current_PV = MainActivity.getInstance().getNumObject("Arco_PV");
         }
 
-        MainActivity.getInstance().main_GUI.updateCharacterStatus();
-
-        // A stored health of 0 would start the hero dead, so it is restored to 100.
+        // A stored health of 0 would start the hero dead, so it is restored to 100 and saved.
         if (current_PV == 0)
+        {
             current_PV = 100;
+            MainActivity.getInstance().setNumObject("Arco_PV", current_PV);
+        }
+
+        MainActivity.getInstance().main_GUI.updateCharacterStatus();
 
         actions_manager = GameObject.Find("/Main").GetComponent<ActionsManager>();
 

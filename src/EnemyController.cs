@@ -355,7 +355,7 @@ public class EnemyController : MonoBehaviour
 			GameObject new_drop_item = Instantiate(drop_element);
 			new_drop_item.transform.SetParent (this.transform);
 			new_drop_item.transform.localPosition = new Vector3(0,1,0);
-			new_drop_item.transform.localRotation = new Quaternion(0,0,0,0);
+			new_drop_item.transform.localRotation = Quaternion.identity;
 			new_drop_item.transform.SetParent (this.transform.parent.parent);
 			new_drop_item.GetComponent<PickableData>().key = drop_elements[enemy_type];
 			new_drop_item.GetComponent<PickableData>().quantity = DROP_ELEMENT_QUANTITY * Level;

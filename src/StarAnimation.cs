@@ -15,7 +15,6 @@ public class StarAnimation : MonoBehaviour {
 	}
      
 	void OnDisable(){
-		// cancelAll stops every LeanTween in the scene, not only this star's.
-		LeanTween.cancelAll ();
+		LeanTween.cancel (gameObject);
 	}
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 public class WellController : MonoBehaviour 
 {
 	private bool b_water = false;
+	private int refill_loops = 0;
 	public int current_water_buckets = 10;	
 	/// <summary>
 	/// Caps per building level: level 1 holds 3, level 2 holds 5, level 3 holds 10.
@@ -51,18 +52,20 @@ public class WellController : MonoBehaviour
 		{
 			WishActivity.getInstance().updateCondition(1,11,1);
 			b_water = true;
+			int refill_loop = ++refill_loops;
 			GameObject effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Special_effect"));
 			effect.transform.SetParent(transform);
 			effect.transform.localPosition = new Vector3(0.0f,1.0f,0.0f);
-			// Adds one bucket per second until the water leaves, is destroyed or is deactivated;
-			// the count stays clamped at the level cap.
-			while(b_water && water!=null && water.activeSelf)
+			// Adds one bucket per second until the water leaves, is destroyed or is deactivated, or
+			// water coming back starts a newer loop; the count stays clamped at the level cap.
+			while(b_water && water!=null && water.activeSelf && refill_loop == refill_loops)
 			{
 				yield return new WaitForSeconds(1.0f);
 				GiveWaterBucket();
 			}
 			Destroy(effect);
-			b_water = false;
+			if(refill_loop == refill_loops)
+				b_water = false;
 		}
 	}
 

@@ -44,7 +44,7 @@ public class BehaviourTests : GameTest
 	}
 
 	// Job 22: AutoDestruct (a long life doubles the box after 3 s), the scale pops, the star's
-	// pulse (its end stops every tween), the waiting panel's hiding, lookAtCamera, Demo_LoadScene.
+	// pulse (its end stops its own tween only), the waiting panel's hiding, lookAtCamera, Demo_LoadScene.
 	[Fact]
 	public void SmallBehaviours()
 	{
@@ -79,9 +79,9 @@ public class BehaviourTests : GameTest
 		grow.SetActive(true);
 		Assert.True(LeanTween.isTweening(grow));
 		star.SetActive(false);
-		Assert.False(LeanTween.isTweening(grow));
+		Assert.False(LeanTween.isTweening(star));
 		Run("wait 0.6");
-		Assert.Equal(Vector3.zero, grow.transform.localScale);
+		Assert.Equal(Vector3.one * 2f, grow.transform.localScale);
 
 		InAppShopGUI shop = GameObject.Find("/Canvas/InAppShopGUI").GetComponent<InAppShopGUI>();
 		Run("press /Canvas/InAppShopGUI InAppShopGUI buyItem coins_treasure");

@@ -76,6 +76,13 @@ public static class LeanTween {
 		tweens.RemoveAll(d => d.dead);
 	}
 
+	public static void cancel(GameObject gameObject) {
+		foreach (LTDescr d in tweens)
+			if (d.target == gameObject)
+				d.dead = true;
+		tweens.RemoveAll(d => d.dead);
+	}
+
 	public static void cancelAll() {
 		foreach (LTDescr d in tweens)
 			d.dead = true;
