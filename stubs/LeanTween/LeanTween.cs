@@ -70,23 +70,23 @@ public static class LeanTween {
 	}
 
 	public static void cancel(int id) {
-		foreach (LTDescr d in tweens)
-			if (d.id == id)
-				d.dead = true;
-		tweens.RemoveAll(d => d.dead);
+		kill(d => d.id == id);
 	}
 
 	public static void cancel(GameObject gameObject) {
-		foreach (LTDescr d in tweens)
-			if (d.target == gameObject)
-				d.dead = true;
-		tweens.RemoveAll(d => d.dead);
+		kill(d => d.target == gameObject);
 	}
 
 	public static void cancelAll() {
+		kill(d => true);
+	}
+
+	// A killed tween is marked dead too, so this frame's update skips it.
+	static void kill(Predicate<LTDescr> match) {
 		foreach (LTDescr d in tweens)
-			d.dead = true;
-		tweens.Clear();
+			if (match(d))
+				d.dead = true;
+		tweens.RemoveAll(d => d.dead);
 	}
 
 	public static bool isTweening(GameObject gameObject) {
