@@ -85,8 +85,7 @@ public class ActionsManager : MonoBehaviour
                             dest_point.transform.position = hit_point;
                             character_movement.b_movement = true;
                             selected_GO = null;
-                            Vector3 rot_vector = dest_point.transform.position.normalized;
-                            dest_point.transform.forward = rot_vector;
+                            dest_point.transform.forward = dest_point.transform.position.normalized;
                             dest_point.SetActive(true);
                             dest_point2.SetActive(false);
                         }
@@ -114,13 +113,11 @@ public class ActionsManager : MonoBehaviour
                             {
                                 // The object's direction is projected onto the planet surface to
                                 // give the walk target.
-                                Vector3 vect = selected_GO.transform.position.normalized;
-                                dest_point.transform.position = vect * Params.PLANET_RADIUS * Planet.transform.localScale.x;
+                                dest_point.transform.position = selected_GO.transform.position.normalized * Params.PLANET_RADIUS * Planet.transform.localScale.x;
                                 character_movement.b_movement = true;
                                 dest_point.SetActive(false);
                                 dest_point2.transform.position = dest_point.transform.position;
-                                Vector3 rot_vector = dest_point2.transform.position.normalized;
-                                dest_point2.transform.forward = rot_vector;
+                                dest_point2.transform.forward = dest_point2.transform.position.normalized;
                                 dest_point2.SetActive(true);
                             }
                         }

@@ -229,10 +229,9 @@ public class Character : MonoBehaviour
             b_movement = false;
             anim.CrossFade("Idle");
             speed = 0f;
-            Vector3 vector = transform.position.normalized;
             // The destination marker is moved onto the hero's own surface point and hidden, so
             // Update has nothing to walk toward.
-            dest_point.position = vector * Params.PLANET_RADIUS * transform.parent.localScale.x;
+            dest_point.position = transform.position.normalized * Params.PLANET_RADIUS * transform.parent.localScale.x;
             dest_point.gameObject.SetActive(false);
             dest_point2.gameObject.SetActive(false);
         }
@@ -261,8 +260,7 @@ public class Character : MonoBehaviour
     {
         dummy_GO.LookAt(_target.transform.position);
 
-        Vector3 vector = dummy_GO.position.normalized;
-        dummy_GO.position = vector * (Params.PLANET_RADIUS + 5) * transform.parent.localScale.x;
+        dummy_GO.position = dummy_GO.position.normalized * (Params.PLANET_RADIUS + 5) * transform.parent.localScale.x;
 
         float last_z = character_GO.transform.localEulerAngles.z;
 
@@ -636,8 +634,7 @@ public class Character : MonoBehaviour
             new_water.transform.SetParent(transform.parent);
             new_water.transform.position = water_position;
 
-            Vector3 normalized_vector = new_water.transform.position.normalized;
-            new_water.transform.up = normalized_vector;
+            new_water.transform.up = new_water.transform.position.normalized;
 
             yield return new WaitForSeconds(anim["UseBucket"].length * 3f / 4f);
             anim.CrossFade("Idle");
@@ -1101,8 +1098,7 @@ public class Character : MonoBehaviour
 		// planet normal.
 		new_tree.transform.position =  plant_tree.transform.position;
 		
-		Vector3 normalized_vector = new_tree.transform.position.normalized;
-		new_tree.transform.up = normalized_vector;
+		new_tree.transform.up = new_tree.transform.position.normalized;
 		
 		Params.increaseExp(Params.PLANT_TREE_ACTION);
 
@@ -1234,8 +1230,7 @@ public class Character : MonoBehaviour
         new_build.transform.SetParent(builds_parent);
         new_build.transform.position = plant_tree.transform.position;
 
-        Vector3 normalized_vector = new_build.transform.position.normalized;
-        new_build.transform.up = normalized_vector;
+        new_build.transform.up = new_build.transform.position.normalized;
         
         Params.increaseExp(Params.BUILDING_ACTION_EXP);
         

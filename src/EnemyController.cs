@@ -205,7 +205,6 @@ public class EnemyController : MonoBehaviour
 				while(enable_movement && Vector3.Distance(transform.position, dest_point.transform.position) > 0.5f && enemy_state != ENEMY_STATE.FROZEN){
 					yield return new WaitForEndOfFrame();
 					//Movement
-					Vector3 prev_pos = transform.position;
 					// Moves in a straight line and then snaps back to the sphere radius, with up
 					// set to the surface normal, so the enemy stays upright on the ground.
 					transform.position = Vector3.MoveTowards(transform.position, dest_point.transform.position, speed * Time.deltaTime);
@@ -264,7 +263,6 @@ public class EnemyController : MonoBehaviour
 							dest_point.transform.position = character.transform.position;
 							
 							//Movement
-							Vector3 prev_pos = transform.position;
 							transform.position = Vector3.MoveTowards(transform.position, dest_point.transform.position, speed * Time.deltaTime);
 							Vector3 normalized_vector = transform.position.normalized;
 							transform.position = normalized_vector * Params.PLANET_RADIUS * planet_scale;
@@ -287,7 +285,7 @@ public class EnemyController : MonoBehaviour
 		enemy_status = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("EnemyStatus"));
 		enemy_status.transform.SetParent(CombatGUI.transform);
 		enemy_status.GetComponent<EnemyStatusController>().enemy_controller = this;
-		enemy_status.GetComponent<EnemyStatusController>().lifeBar.sizeDelta = new Vector2( ((float)current_PV/(float)PV)*50f, 5);
+		enemy_status.GetComponent<EnemyStatusController>().lifeBar.sizeDelta = new Vector2( ((float)current_PV/PV)*50f, 5);
 	}
 
 	public void damageEnemy(int damage){
@@ -304,7 +302,7 @@ public class EnemyController : MonoBehaviour
 
 			if(enemy_status != null){
 				// Bar width is 50 times the remaining fraction, so 150 of 300 gives 25.
-				enemy_status.GetComponent<EnemyStatusController>().lifeBar.sizeDelta = new Vector2( ((float)current_PV/(float)PV)*50f, 5);
+				enemy_status.GetComponent<EnemyStatusController>().lifeBar.sizeDelta = new Vector2( ((float)current_PV/PV)*50f, 5);
 				enemy_status.GetComponent<EnemyStatusController>().Damage(damage);
 			}
 			else{

@@ -28,7 +28,7 @@ public class Main : MonoBehaviour {
 		if(!SoomlaStore.Initialized){
 			
 			SoomlaStore.Initialize (new AssetStore());
-			StoreEventHandler handler = new StoreEventHandler ();
+			new StoreEventHandler ();
 		}
 		// The house tutorial hand is shown only while "first_house" still reads "0".
 		if (AppPlayerPrefs.getValue ("first_house", AppPlayerPrefs.PARAM_TYPE.INT) != "0") {

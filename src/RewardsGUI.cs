@@ -103,7 +103,7 @@ public class RewardsGUI : Gui
 		bar2.color = new Color32(97, 77, 54, 255);
 		bar3.color = new Color32(97, 77, 54, 255);
 		
-		day1.color = new Color32(74, 251, 214, 255);;
+		day1.color = new Color32(74, 251, 214, 255);
 		
 		btn1.SetActive(true);
 		day1_panel.color = new Color32(255, 255, 255, 255);
@@ -116,7 +116,7 @@ public class RewardsGUI : Gui
 		bar2.color = new Color32(97, 77, 54, 255);
 		bar3.color = new Color32(97, 77, 54, 255);
 
-		day2.color = new Color32(74, 251, 214, 255);;
+		day2.color = new Color32(74, 251, 214, 255);
 		
 		btn2.SetActive(true);
 		day2_panel.color = new Color32(255, 255, 255, 255);
@@ -129,7 +129,7 @@ public class RewardsGUI : Gui
 		bar2.color = new Color32(74, 251, 214, 255);
 		bar3.color = new Color32(97, 77, 54, 255);
 		
-		day3.color = new Color32(74, 251, 214, 255);;
+		day3.color = new Color32(74, 251, 214, 255);
 		
 		btn3.SetActive(true);
 		day3_panel.color = new Color32(255, 255, 255, 255);
@@ -142,7 +142,7 @@ public class RewardsGUI : Gui
 		bar2.color = new Color32(74, 251, 214, 255);
 		bar3.color = new Color32(74, 251, 214, 255);
 		
-		day4.color = new Color32(74, 251, 214, 255);;
+		day4.color = new Color32(74, 251, 214, 255);
 		
 		day4_panel.color = new Color32(255, 255, 255, 255);
 		
