@@ -107,7 +107,7 @@ public class ActionsManager : MonoBehaviour
                                 character_movement.b_movement = false;
                                 dest_point.SetActive(false);
                                 character_movement.stopCharacter();
-                                character_movement.trhowSpell(collision);
+                                character_movement.throwSpell(collision);
                             }
                             else
                             {

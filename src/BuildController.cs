@@ -133,13 +133,13 @@ public class BuildController : MonoBehaviour
 	public void Destroy()
 	{
 		builds_manager.removeBuild(this);
-		GameObject build_destoy_template = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("destroyBuild"));
+		GameObject destroy_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("destroyBuild"));
 		// Parenting to this building first places the effect relative to it; reparenting then
 		// keeps it alive after this object is destroyed.
-		build_destoy_template.transform.SetParent(transform) ;
-		build_destoy_template.transform.localPosition = new Vector3(0.0f,0.3f,0.0f);
-		build_destoy_template.transform.localEulerAngles = new Vector3(0.0f,0.0f,0.0f);
-		build_destoy_template.transform.SetParent(builds_manager.transform);
+		destroy_effect.transform.SetParent(transform) ;
+		destroy_effect.transform.localPosition = new Vector3(0.0f,0.3f,0.0f);
+		destroy_effect.transform.localEulerAngles = new Vector3(0.0f,0.0f,0.0f);
+		destroy_effect.transform.SetParent(builds_manager.transform);
 		SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.rock_drop,0.0f,false,0.2f);
 		Destroy(gameObject);
 	}

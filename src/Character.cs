@@ -269,7 +269,7 @@ public class Character : MonoBehaviour
         character_GO.transform.localEulerAngles = new Vector3(0, 0, character_GO.transform.localEulerAngles.z);
     }
 
-    public void trhowSpell(GameObject spell_target)
+    public void throwSpell(GameObject spell_target)
     {
         // A spell can only be cast on a target closer than 5 units.
         if (Vector3.Distance(transform.position, spell_target.transform.position) < 5f)
@@ -1037,12 +1037,12 @@ public class Character : MonoBehaviour
 		{
             if(existEnemy() == false )
             { 
-			    StartCoroutine (waitPlanTree (id_tree));
+			    StartCoroutine (waitPlantTree (id_tree));
             }
 		}
 	}
 	
-	IEnumerator waitPlanTree(int id_tree)
+	IEnumerator waitPlantTree(int id_tree)
 	{
 		
 		b_planting_tree = true;
@@ -1406,10 +1406,10 @@ public class Character : MonoBehaviour
 
     private int getMagicDamage()
     {
-        int force_bonus = MainActivity.getInstance().getNumObject("INTELLIGENCE") * 5;
+        int intelligence_bonus = MainActivity.getInstance().getNumObject("INTELLIGENCE") * 5;
         int tool_bonus = 5 * int.Parse(AppPlayerPrefs.getValue("Staff_level", AppPlayerPrefs.PARAM_TYPE.INT));
         // Magic damage is the base plus 5 per INTELLIGENCE point plus 5 per staff level, so 80 +
         // 10 + 10 = 100 for INTELLIGENCE 2 and staff level 2.
-        return ELECTRO_SPELL_DAMAGE + force_bonus + tool_bonus;
+        return ELECTRO_SPELL_DAMAGE + intelligence_bonus + tool_bonus;
     }
 }

@@ -466,11 +466,11 @@ public class TreeController : MonoBehaviour , ITouchableObject
 		num_fruits = Random.Range(1,fruits_nodes.Length+1);
 		for(int i=0;i<num_fruits;i++)
 		{
-			GameObject fruit_template = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(fruit_name));
-			fruit_template.GetComponent<BoxCollider>().enabled = false;
-			fruit_template.transform.SetParent(fruits_nodes[i].transform) ;
-			fruit_template.transform.localEulerAngles = TemplatesActivity.getInstance().getTemplateGObyName(fruit_name).transform.localEulerAngles;
-			fruit_template.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+			GameObject new_fruit = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName(fruit_name));
+			new_fruit.GetComponent<BoxCollider>().enabled = false;
+			new_fruit.transform.SetParent(fruits_nodes[i].transform) ;
+			new_fruit.transform.localEulerAngles = TemplatesActivity.getInstance().getTemplateGObyName(fruit_name).transform.localEulerAngles;
+			new_fruit.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 		}
 	}
 }
