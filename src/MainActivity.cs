@@ -317,7 +317,7 @@ public class MainActivity: Activity
 
             if (exist_insects)
             {
-                int id_field = UnityEngine.Random.Range(0, 3);
+                int id_field = UnityEngine.Random.Range(0, fields.Length);
                 fields[id_field].infectField();
                 infect_advice.SetActive(true);
             }

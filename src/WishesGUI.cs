@@ -86,7 +86,7 @@ public class WishesGUI : Gui{
 		// The star is cleared first and re-lit if any reward button is still visible, so it
 		// reflects pending rewards after the panel closes.
 		MainActivity.getInstance ().main_GUI.wish_star.SetActive (false);
-		for (int i=0; i<4; i++) {
+		for (int i=0; i<wishes_complete_btn.Length; i++) {
 			if (wishes_complete_btn [i].activeSelf) {
 				MainActivity.getInstance ().main_GUI.wish_star.SetActive (true);
 			}
