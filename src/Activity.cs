@@ -28,8 +28,7 @@ public class Activity : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A singleton activity made on first use, as MainActivity.getInstance makes itself: registered,
-	/// grouped and on the exception list.
+	/// A singleton activity made on first use: registered, grouped and on the exception list.
 	/// </summary>
 	protected static T create<T>() where T : Activity
 	{

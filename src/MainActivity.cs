@@ -64,10 +64,7 @@ public class MainActivity: Activity
     {
         if (_instance == null)
         {
-            _instance = new GameObject("MainActivity").AddComponent<MainActivity>();
-            ActivityManager.getInstance().register(_instance);
-            Activity.moveToActivitiesGroup(_instance);
-            ActivityManager.getInstance().addActivityToExceptionList(_instance);
+            _instance = create<MainActivity>();
         }
         return _instance;
     }
